@@ -21,6 +21,9 @@ namespace Loader
             for (int i = 0; i < directories.Length; i++)
                 catagories.Add(directories[i].Name);
 
+            // Windows lists folders in name order; elsewhere the order is not set.
+            catagories.Sort(string.CompareOrdinal);
+
             return catagories;
         }
 

@@ -223,8 +223,9 @@ namespace UI
                 if (activator > 5)
                     break;
 
-                currentNumbers[activator].Init(this.allNumbers[i].NumberID, this.allNumbers[i].Color, this.ChooseNumber);
+                // Shown first: Init looks up the number label among active children.
                 currentNumbers[activator].gameObject.SetActive(true);
+                currentNumbers[activator].Init(this.allNumbers[i].NumberID, this.allNumbers[i].Color, this.ChooseNumber);
                 if (this.allNumbers[i].IsDone)
                 {
                     currentNumbers[activator].Done();
