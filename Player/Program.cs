@@ -170,6 +170,11 @@ namespace Player
             return found;
         }
 
+        static string Decimal(float value) => value.ToString("0.00", CultureInfo.InvariantCulture);
+
+        // A texture by its name and size; textures loaded from files by the game have no name.
+        static string Picture(Texture2D texture) => texture == null ? "none" : $"{texture.name}[{texture.width}x{texture.height}]";
+
         static string Hex(Color c)
         {
             Color32 c32 = c;
@@ -179,15 +184,18 @@ namespace Player
         static string Describe(GameObject go)
         {
             var s = new StringBuilder();
+            Transform place = go.transform;
+            if (place.localScale != Vector3.one) s.Append($" scale {Decimal(place.localScale.x)}");
+            if (place.localPosition != Vector3.zero) s.Append($" at {Decimal(place.localPosition.x)},{Decimal(place.localPosition.y)}");
             foreach (var c in go.GetComponents<Component>())
                 switch (c)
                 {
                     case TMP_Text t: s.Append($" text \"{t.text}\""); break;
                     case TMP_InputField f: s.Append($" input \"{f.text}\""); break;
-                    case Image i: s.Append($" image {(i.sprite == null ? "none" : i.sprite.name)} {Hex(i.color)}{(i.enabled ? "" : " hidden")}"); break;
-                    case SpriteRenderer r: s.Append($" sprite {(r.sprite == null ? "none" : r.sprite.name)}"); break;
+                    case Image i: s.Append($" image {Picture(i.sprite?.texture)} {Hex(i.color)}{(i.enabled ? "" : " hidden")}"); break;
+                    case SpriteRenderer r: s.Append($" sprite {Picture(r.sprite?.texture)}"); break;
                     case Toggle t: s.Append(t.isOn ? " toggle on" : " toggle off"); break;
-                    case Slider l: s.Append($" slider {l.value.ToString("0.00", CultureInfo.InvariantCulture)}"); break;
+                    case Slider l: s.Append($" slider {Decimal(l.value)}"); break;
                     case Button b: s.Append(b.interactable && b.enabled ? " button" : " button disabled"); break;
                     case ColorPicker p: s.Append($" colour {Hex(p.CurrentColor)}"); break;
                 }
@@ -207,8 +215,8 @@ namespace Player
             var music = Engine.roots.FirstOrDefault(g => g.name == "Main")?.transform.children.Select(t => t.GetComponent<AudioSource>()).ToArray();
             string Clip(AudioSource a) => a?.clip == null ? "none" : a.clip.name;
             s.AppendLine($"scene {SceneManager.GetActiveScene().name} | music {Clip(music?[0])} {(music?[0].isPlaying == true ? "playing" : "stopped")} "
-                + $"{(music?[0].volume ?? 0).ToString("0.00", CultureInfo.InvariantCulture)} | effect {Clip(music?[1])} "
-                + $"{(music?[1].volume ?? 0).ToString("0.00", CultureInfo.InvariantCulture)} | cursor {(Cursor.current == null ? "system" : Cursor.current.name)} | full screen {Screen.fullScreen}");
+                + $"{Decimal(music?[0].volume ?? 0)} | effect {Clip(music?[1])} {Decimal(music?[1].volume ?? 0)} "
+                + $"| cursor {(Cursor.current == null ? "system" : Picture(Cursor.current))} | full screen {Screen.fullScreen}");
             if (path.Length > 0) Tree(s, Find(path), 0, 0);
             else for (int i = 0; i < Engine.roots.Count; i++) Tree(s, Engine.roots[i], i, 0);
             return s.ToString();

@@ -1,0 +1,88 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Runs the start (Player) as its own process with typed commands, its own saves folder and,
+    /// when asked, its own data folder made from the shipped one.
+    /// </summary>
+    public sealed class Start : IDisposable
+    {
+        public static readonly string Shipped = FindShipped();
+        public readonly string Saves = Temp();
+        public readonly string Data;
+
+        public Start(bool ownData = false)
+        {
+            if (!ownData) return;
+            Data = Temp();
+            Copy(Path.Combine(Shipped, "Resources"), Path.Combine(Data, "Resources"));
+        }
+
+        static string Temp() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"))).FullName;
+
+        static string FindShipped()
+        {
+            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+                if (File.Exists(Path.Combine(dir.FullName, "src", "Game.csproj"))) return Path.Combine(dir.FullName, "src");
+            throw new DirectoryNotFoundException("src");
+        }
+
+        static void Copy(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (var file in Directory.GetFiles(from)) File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            foreach (var dir in Directory.GetDirectories(from)) Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+        }
+
+        public string Resources => Path.Combine(Data, "Resources");
+
+        public string SaveFile => File.ReadAllText(Path.Combine(Saves, "Profiles.sav"));
+
+        /// <summary>Writes a picture from rows of letters, top row first; '.' is transparent.</summary>
+        public void Picture(string file, params string[] rows)
+        {
+            var texture = new Texture2D(rows[0].Length, rows.Length);
+            var pixels = new Color[rows[0].Length * rows.Length];
+            for (int y = 0; y < rows.Length; y++)
+                for (int x = 0; x < rows[0].Length; x++)
+                    pixels[(rows.Length - 1 - y) * rows[0].Length + x] = Letter(rows[y][x]);
+            texture.SetPixels(pixels);
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(Resources, file)));
+            File.WriteAllBytes(Path.Combine(Resources, file), texture.EncodeToPNG());
+        }
+
+        static Color Letter(char c) => c == '.' ? new Color(0, 0, 0, 0) : new Color32((byte)(c * 37 % 200 + 20), (byte)(c * 91 % 230), (byte)(c * 53 % 180 + 40), 255);
+
+        /// <summary>Runs the start with these commands, one a line, and returns what it printed.</summary>
+        public string Run(params string[] commands)
+        {
+            var start = new ProcessStartInfo("dotnet", '"' + Path.Combine(AppContext.BaseDirectory, "Player.dll") + '"')
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+            };
+            start.Environment["GAME_PERSISTENT_DATA_PATH"] = Saves;
+            if (Data != null) start.Environment["GAME_DATA_PATH"] = Data;
+            using var process = Process.Start(start);
+            var output = process.StandardOutput.ReadToEndAsync();
+            process.StandardInput.Write(string.Join("\n", commands) + "\n");
+            process.StandardInput.Close();
+            if (!process.WaitForExit(120000)) process.Kill();
+            return output.Result;
+        }
+
+        /// <summary>The commands that reach the title screen and create the first profile.</summary>
+        public static readonly string[] FirstProfile = { "wait 8", "type First Profile/Input Ann", "click First Profile/Add" };
+
+        public void Dispose()
+        {
+            Directory.Delete(Saves, true);
+            if (Data != null) Directory.Delete(Data, true);
+        }
+    }
+}
