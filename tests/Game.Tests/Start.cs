@@ -67,7 +67,7 @@ namespace Game.Tests
                 UseShellExecute = false,
             };
             start.Environment["GAME_PERSISTENT_DATA_PATH"] = Saves;
-            if (Data != null) start.Environment["GAME_DATA_PATH"] = Data;
+            start.Environment["GAME_DATA_PATH"] = Data ?? Shipped;
             using var process = Process.Start(start);
             var output = process.StandardOutput.ReadToEndAsync();
             process.StandardInput.Write(string.Join("\n", commands) + "\n");
