@@ -18,7 +18,7 @@ namespace Game.Tests
         public Start(bool ownData = false)
         {
             if (!ownData) return;
-            Data = Temp();
+            Data = Path.Combine(Temp(), "data");
             Copy(Path.Combine(Shipped, "Resources"), Path.Combine(Data, "Resources"));
         }
 
@@ -40,10 +40,15 @@ namespace Game.Tests
 
         public string Resources => Path.Combine(Data, "Resources");
 
+        /// <summary>The folder that holds the data folder.</summary>
+        public string Beside => Path.GetDirectoryName(Data);
+
         public string SaveFile => File.ReadAllText(Path.Combine(Saves, "Profiles.sav"));
 
-        /// <summary>Writes a picture from rows of letters, top row first; '.' is transparent.</summary>
-        public void Picture(string file, params string[] rows)
+        /// <summary>Writes a picture under Resources from rows of letters, top row first; '.' is transparent.</summary>
+        public void Picture(string file, params string[] rows) => Png(Path.Combine(Resources, file), rows);
+
+        public static void Png(string path, params string[] rows)
         {
             var texture = new Texture2D(rows[0].Length, rows.Length);
             var pixels = new Color[rows[0].Length * rows.Length];
@@ -51,11 +56,18 @@ namespace Game.Tests
                 for (int x = 0; x < rows[0].Length; x++)
                     pixels[(rows.Length - 1 - y) * rows[0].Length + x] = Letter(rows[y][x]);
             texture.SetPixels(pixels);
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(Resources, file)));
-            File.WriteAllBytes(Path.Combine(Resources, file), texture.EncodeToPNG());
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, texture.EncodeToPNG());
         }
 
-        static Color Letter(char c) => c == '.' ? new Color(0, 0, 0, 0) : new Color32((byte)(c * 37 % 200 + 20), (byte)(c * 91 % 230), (byte)(c * 53 % 180 + 40), 255);
+        /// <summary>The colour of a letter as `show` prints it.</summary>
+        public static string Hex(char c)
+        {
+            Color32 c32 = Letter(c);
+            return $"#{c32.r:X2}{c32.g:X2}{c32.b:X2}FF";
+        }
+
+        public static Color Letter(char c) => c == '.' ? new Color(0, 0, 0, 0) : new Color32((byte)(c * 37 % 200 + 20), (byte)(c * 91 % 230), (byte)(c * 53 % 180 + 40), 255);
 
         /// <summary>Runs the start with these commands, one a line, and returns what it printed.</summary>
         public string Run(params string[] commands)
@@ -82,7 +94,7 @@ namespace Game.Tests
         public void Dispose()
         {
             Directory.Delete(Saves, true);
-            if (Data != null) Directory.Delete(Data, true);
+            if (Data != null) Directory.Delete(Path.GetDirectoryName(Data), true);
         }
     }
 }
