@@ -217,9 +217,23 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Like the engine's player, remembers the window mode from one run to the next.</summary>
     public static class Screen
     {
-        public static bool fullScreen { get; set; } = true;
+        static string File => System.IO.Path.Combine(Application.persistentDataPath, "Screen.txt");
+        static bool? full;
+
+        public static bool fullScreen
+        {
+            get => full ??= !System.IO.File.Exists(File) || System.IO.File.ReadAllText(File) != "windowed";
+            set
+            {
+                full = value;
+                System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+                System.IO.File.WriteAllText(File, value ? "full screen" : "windowed");
+            }
+        }
+
         public static int width => 1920;
         public static int height => 1080;
     }
