@@ -43,7 +43,23 @@ namespace Game.Tests
         /// <summary>The folder that holds the data folder.</summary>
         public string Beside => Path.GetDirectoryName(Data);
 
-        public string SaveFile => File.ReadAllText(Path.Combine(Saves, "Profiles.sav"));
+        public string SaveFile
+        {
+            get => File.ReadAllText(Path.Combine(Saves, "Profiles.sav"));
+            set => File.WriteAllText(Path.Combine(Saves, "Profiles.sav"), value);
+        }
+
+        /// <summary>A saved profile "Ann", past the tutorial, with pictures given as "category/name state".</summary>
+        public void Profile(params string[] arts)
+        {
+            string Art(string art)
+            {
+                string[] parts = art.Split('/', ' ');
+                return $"{{\"bestTime\":0,\"category\":\"{parts[0]}\",\"color\":{{\"a\":1,\"b\":1,\"g\":1,\"r\":1}},\"currentTime\":0,\"name\":\"{parts[1]}\",\"state\":\"{parts[2]}\"}}";
+            }
+            SaveFile = "{\"currentProfile\":0,\"profiles\":[{\"arts\":[" + string.Join(",", System.Linq.Enumerable.Select(arts, Art))
+                + "],\"customCursor\":true,\"effectsVolume\":0.5,\"fullScreen\":true,\"initiated\":true,\"musicVolume\":0.5,\"name\":\"Ann\",\"tutorial\":true}]}";
+        }
 
         /// <summary>Writes a picture under Resources from rows of letters, top row first; '.' is transparent.</summary>
         public void Picture(string file, params string[] rows) => Png(Path.Combine(Resources, file), rows);
