@@ -370,13 +370,14 @@ namespace UI
         {
             MainController.instance.PlayEffect(MainController.Music.LevelDone);
             isOn = false;
-            SaveProfile();
             gameData.CurrentProfile.CurrentDone();
             // A best time of 0 means none has been recorded yet.
             if (gameData.CurrentProfile.CurrnetArt.BestTime == 0 || gameData.CurrentProfile.CurrnetArt.BestTime > gameData.CurrentProfile.CurrnetArt.CurrentTime)
             {
                 gameData.CurrentProfile.CurrnetArt.BestTime = gameData.CurrentProfile.CurrnetArt.CurrentTime;
             }
+            // Saved once the next picture is unlocked and the best time kept.
+            SaveProfile();
             scorePanel.SetTime(numbersParent.GetComponent<RectTransform>(), gameData.CurrentProfile.CurrnetArt.CurrentTime, gameData.CurrentProfile.CurrnetArt.BestTime);
 
             scorePanel.transform.parent.gameObject.SetActive(true);
