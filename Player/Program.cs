@@ -170,7 +170,7 @@ namespace Player
             return found;
         }
 
-        static string Decimal(float value) => value.ToString("0.00", CultureInfo.InvariantCulture);
+        static string Decimal(float value) => (value + 0f).ToString("0.00", CultureInfo.InvariantCulture);
 
         // A texture by its name and size; textures loaded from files by the game have no name.
         static string Picture(Texture2D texture) => texture == null ? "none" : $"{texture.name}[{texture.width}x{texture.height}]";

@@ -11,6 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>Localisation, skins, button states and exit.</summary>
+    [Collection("in process")]
     public class SkinTests
     {
         [Fact]
