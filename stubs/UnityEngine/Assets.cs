@@ -9,9 +9,9 @@ using StbImageWriteSharp;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear }
+    public enum FilterMode { Point }
 
-    public enum SpriteMeshType { FullRect, Tight }
+    public enum SpriteMeshType { FullRect }
 
     /// <summary>Pixels in the engine's order: the first row is the bottom row of the image.</summary>
     public class Texture2D : Object

@@ -174,7 +174,6 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
@@ -191,7 +190,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Space, Return, Escape, Keypad0, Mouse0, Mouse1, Mouse2 }
+    public enum KeyCode { Space, Return, Escape, Keypad0, Mouse0, Mouse1, Mouse2 }
 
     public static class Application
     {

@@ -95,10 +95,8 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool activeSelf_ = true;
 
         public Transform transform { get; }
-        public GameObject gameObject => this;
 
         public GameObject(string name)
         {
@@ -107,16 +105,16 @@ namespace UnityEngine
             Engine.roots.Add(this);
         }
 
-        public bool activeSelf { get => activeSelf_; internal set => activeSelf_ = value; }
+        internal bool activeSelf { get; set; } = true;
 
-        public bool activeInHierarchy => !destroyed && activeSelf_ && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => !destroyed && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {
-            if (value == activeSelf_) return;
+            if (value == activeSelf) return;
             bool parentActive = transform.parent == null || transform.parent.gameObject.activeInHierarchy;
             if (!value && parentActive) Engine.Deactivate(this);
-            activeSelf_ = value;
+            activeSelf = value;
             if (value && parentActive && !Engine.building) Engine.Activate(this);
         }
 
