@@ -21,8 +21,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
-            if (go != null) Engine.toDestroy.Add(go);
+            if (obj is GameObject go) Engine.toDestroy.Add(go);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -36,7 +35,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             var map = new Dictionary<object, object>();
-            GameObject source = original as GameObject ?? ((Component)(object)original).gameObject;
+            var source = (GameObject)(object)original;
             GameObject copy = CloneTree(source, map);
             foreach (var pair in map)
                 if (pair.Key is Component from && from is not Transform) CopyFields(from, (Component)pair.Value, map);
