@@ -164,8 +164,6 @@ namespace Loader
                                         if (art.State.Equals(ArtState.NotAvailable))
                                             art.State = ArtState.NotStarted;
                                     }
-
-                                    profile.SetNext(art);
                                 }
                                 else
                                     profile.ReturnArt(levels[j], categories[i]).NextArt = null;
@@ -180,10 +178,12 @@ namespace Loader
                                 if (j == 0)
                                     art.State = ArtState.NotStarted;
 
-                                profile.SetNext(art);
-
                                 profile.CheckArtState(art);
                             }
+
+                            // Linked in the folder's order, whatever order the profile saved them in.
+                            if (j > 0)
+                                profile.ReturnArt(levels[j - 1], categories[i]).NextArt = profile.ReturnArt(levels[j], categories[i]);
                         }
                     }
                 }

@@ -93,6 +93,15 @@ namespace Game.Tests
             Pictures("A", "5");
             Parser.CheckAndUpdate(profile);
             Assert.Equal("5 NotAvailable", profile.Arts[7].Name + " " + profile.Arts[7].State);
+
+            // After a restart the links of pictures saved apart from their category are gone;
+            // CheckAndUpdate chains each category in its folder's order again.
+            foreach (var art in profile.Arts) art.NextArt = null;
+            Pictures("A", "0");
+            Parser.CheckAndUpdate(profile);
+            var chain = new System.Collections.Generic.List<string>();
+            for (var art = profile.ReturnArt("0", "A"); art != null; art = art.NextArt) chain.Add(art.Name);
+            Assert.Equal(new[] { "0", "1", "2", "3", "4", "5" }, chain);
         }
     }
 }
