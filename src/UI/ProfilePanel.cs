@@ -92,7 +92,8 @@ namespace UI
                         {
                             if (i == 0)
                             {
-                                gameData.CurrentProfile = gameData.Profiles[0];
+                                // Through SetProfile, so the first profile's own settings are applied.
+                                gameData.SetProfile(gameData.Profiles[0].Name);
                                 current = 0;
                             }
                         }
@@ -166,6 +167,7 @@ namespace UI
             elements[current].NotChoose();
             gameData.SetProfile(elements[id].Name);
             current = id;
+            Settings.SaveManager.Save(gameData);
         }
 
         public void AddNew()
@@ -217,6 +219,7 @@ namespace UI
                 // Clearing the current profile makes ShowGrid select the first remaining profile.
                 gameData.CurrentProfile = null;
                 ShowGrid();
+                Settings.SaveManager.Save(gameData);
             }
 
 

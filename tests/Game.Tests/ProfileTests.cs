@@ -33,7 +33,8 @@ namespace Game.Tests
                 "click Title/Profiles", $"show {Window}", $"click {Window}/Add", $"type {Window}/Add Profile/Input Ann", $"show {Window}/Add Profile",
                 $"type {Window}/Add Profile/Input Bob", $"click {Window}/Add Profile/Add", $"show {Window}",
                 "click Title/Options", "slide Options/Music 0.2", "click Options/Next",
-                $"click {Window}/Grid/#0", $"show {Window}", $"click {Window}/Delete", $"show {Window}", $"click {Window}/OK", "show Profiles" }).ToArray()), "(?=scene )");
+                $"click {Window}/Grid/#0", $"show {Window}" }).ToArray())
+                + game.Run("wait 8", "click Title/Profiles", $"click {Window}/Delete", $"show {Window}", $"click {Window}/OK", "show Profiles"), "(?=scene )");
             Assert.Matches("Grid\n +0 Profile\\(Clone\\) toggle on\n +0 Label text \"Ann\"\n +1 Add[^\n]*\n +2 Delete image disable", shown[1]);
             Assert.Contains("Add image disable[4x4] #FFFFFFFF button disabled", shown[2]);
             Assert.Contains("Error text \"This name is taken\"", shown[2]);
@@ -41,10 +42,12 @@ namespace Game.Tests
             Assert.Contains("\"musicVolume\":0.2,\"name\":\"Bob\"", game.SaveFile);
             Assert.StartsWith("scene FirstScene | music Title playing 0.50", shown[4]);
             Assert.Matches("toggle on\\s+0 Label text \"Ann\"\\s+1 Profile\\(Clone\\) toggle off", shown[4]);
+            Assert.StartsWith("scene FirstScene | music Title playing 0.20", shown[5]);
             Assert.Matches("0 Profile\\(Clone\\) toggle on\\s+0 Label text \"Bob\"\\s+1 Add", shown[5]);
             Assert.Contains("Delete image disable[4x4] #FFFFFFFF button disabled", shown[5]);
             Assert.False(Directory.Exists(Path.Combine(game.Saves, "Arts", "Ann")));
             Assert.DoesNotContain("Profiles Window", shown[6]);
+            Assert.DoesNotContain("\"name\":\"Ann\"", game.SaveFile);
         }
 
         [Fact]
