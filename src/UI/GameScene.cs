@@ -424,6 +424,7 @@ namespace UI
                 }
                 Recover();
                 ShowLevel(gameData.CurrentProfile.CurrentCategory, gameData.CurrentProfile.CurrnetArt.Name);
+                colorPicker.CurrentColor = gameData.CurrentProfile.CurrnetArt.BgColor;
                 scorePanel.transform.parent.gameObject.SetActive(false);
                 isOn = true;
             }

@@ -157,12 +157,15 @@ namespace Game.Tests
         public void TheBackgroundColourIsChosenInThePickerAndKeptWithThePicture()
         {
             using var game = Pictures();
+            File.WriteAllText(Path.Combine(game.Beside, "Cheats.txt"), "");
             string[] shown = Shown(game.Run(Play("click Game Scene/Buttons/Background", "show Game Scene/Color Picker", "slide Game Scene/Color Picker/R 0.2",
                 "click Game Scene/Buttons/Background", "show Game Scene", "click Game Scene/Buttons/Exit", "click Levels Scene/Levels/Level 1",
-                "click Game Scene/Buttons/Background", "show Game Scene/Color Picker")));
+                "click Game Scene/Buttons/Background", "show Game Scene/Color Picker",
+                "key Keypad0", "click Game Scene/Score Window/Score Panel/Next", "show Game Scene/Color Picker")));
             Assert.Matches("Color Picker colour #ACE4FDFF\\s+0 R slider 0.67", shown[1]);
             Assert.DoesNotContain("Color Picker", shown[2]);
             Assert.Matches("Color Picker colour #33E4FDFF\\s+0 R slider 0.20", shown[3]);
+            Assert.Matches("Color Picker colour #ACE4FDFF\\s+0 R slider 0.67", shown[4]);
             Assert.Contains("\"r\":0.2}", game.SaveFile);
         }
 
