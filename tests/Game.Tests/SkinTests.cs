@@ -15,18 +15,20 @@ namespace Game.Tests
     public class SkinTests
     {
         [Fact]
-        public void SkinsFromGameUIReplaceTheButtonStatesAndTheCursor()
+        public void SkinsFromGameUIReplaceTheButtonStatesTheBackgroundAndTheCursor()
         {
             using var game = new Start(ownData: true);
             for (int state = 0; state < 4; state++) game.Picture($"GameUI/play_{state}.png", new string('a', state + 5));
             game.Picture("GameUI/cursor.png", "ab", "ba", "ab");
+            game.Picture("GameUI/background.png", Enumerable.Repeat(new string('a', 24), 7).ToArray());
             string[] shown = Regex.Split(game.Run(Start.FirstProfile.Concat(new[] { "show Title/Play", "hover Title/Play", "show Title/Play",
-                "leave Title/Play", "show Title/Play", "show Title/Exit" }).ToArray()), "(?=scene )");
+                "leave Title/Play", "show Title/Play", "show Title/Exit", "show Title/Background" }).ToArray()), "(?=scene )");
             Assert.StartsWith("scene FirstScene | music Title playing 0.50 | effect ButtonOrTogglePush 0.50 | cursor [2x3]", shown[1]);
             Assert.Contains("Play image [5x1]", shown[1]);
             Assert.Contains("Play image [6x1]", shown[2]);
             Assert.Contains("Play image [5x1]", shown[3]);
             Assert.Contains("Exit image normal[4x4]", shown[4]);
+            Assert.Contains("Background image [24x7]", shown[5]);
         }
 
         static ButtonState Button()
