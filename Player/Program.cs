@@ -1,5 +1,5 @@
-// The start: loads Splash, runs frames of 0.02 s and reads typed commands in place of a mouse,
-// a keyboard and a screen (shared/scenes.md, "The typed commands").
+// The start: loads Splash, runs frames of 0.02 s and reads typed commands, one a line, in place
+// of a mouse, a keyboard and a screen (the README lists them).
 using System;
 using System.Globalization;
 using System.IO;
