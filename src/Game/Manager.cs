@@ -19,18 +19,21 @@ namespace Game
         private string category;
 
         /// <summary>
-        /// Reads and writes through the current profile, so a profile must be selected. The
-        /// category field is set separately in GetCatagories.
+        /// Reads and writes through the current profile. With no profile selected it uses the
+        /// category field, which GetCatagories sets to the first category.
         /// </summary>
         public string Category
         {
             get
             {
-                return this.gameData.CurrentProfile.CurrentCategory;
+                return this.gameData.CurrentProfile != null ? this.gameData.CurrentProfile.CurrentCategory : this.category;
             }
             set
             {
-                this.gameData.CurrentProfile.CurrentCategory = value;
+                if (this.gameData.CurrentProfile != null)
+                    this.gameData.CurrentProfile.CurrentCategory = value;
+                else
+                    this.category = value;
             }
         }
 
@@ -69,7 +72,7 @@ namespace Game
             // Until the tutorial flag is set, this jumps straight into the first art of the first
             // category, then sets the flag so it happens once per profile. It needs a profile with
             // at least one art.
-            if(!MainController.instance.Tutorial)
+            if(this.gameData.CurrentProfile != null && !MainController.instance.Tutorial)
             {
                 this.gameData.CurrentProfile.CurrentCategory = gameData.CurrentProfile.Catagories[0];
                 this.gameData.CurrentProfile.CurrnetArt = this.gameData.CurrentProfile.Arts[0];
@@ -101,12 +104,12 @@ namespace Game
                 this.gameData.CurrentProfile.Catagories = catagories.ToArray();
             }
             this.category = catagories[0];
-            if (this.gameData.CurrentProfile.CurrentCategory == null)
+            if (this.gameData.CurrentProfile != null && this.gameData.CurrentProfile.CurrentCategory == null)
             {
                 this.gameData.CurrentProfile.CurrentCategory = catagories[0];
             }
-            UI.LevelsScene.instance.ShowCatagories(this.gameData.CurrentProfile.Catagories);
-            UI.LevelsScene.instance.ChooseCategory(this.gameData.CurrentProfile.CurrentCategory); 
+            UI.LevelsScene.instance.ShowCatagories(catagories.ToArray());
+            UI.LevelsScene.instance.ChooseCategory(this.Category); 
         }
     }
 }

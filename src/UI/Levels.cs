@@ -32,7 +32,7 @@ namespace UI
                     if (levels[i].Length > 0)
                     {
                         this.levels[i].gameObject.SetActive(true);
-                        Art art = profile.ReturnArt(levels[i], category);
+                        Art art = profile != null ? profile.ReturnArt(levels[i], category) : null;
                         if (art != null)
                         {
                             if (art.State.Equals(ArtState.NotStarted))

@@ -25,6 +25,16 @@ namespace Game.Tests
             Assert.StartsWith("scene Levels", shown[2]);
         }
 
+        [Fact]
+        public void WithNoProfileTheLevelsScreenStillShowsTheCategories()
+        {
+            using var game = new Start();
+            string shown = game.Run("wait 8", "load Levels", $"show {Scene}");
+            Assert.Matches("0 Category button image none #FFCC33FF\\s+0 Label text \"Things\"\\s+1 Category button image none #FFFFFFFF\\s+0 Label text \"Title\"", shown);
+            Assert.StartsWith("scene Levels", shown);
+            Assert.DoesNotContain("Exception", game.Errors);
+        }
+
         static Start Categories()
         {
             var game = new Start(ownData: true);

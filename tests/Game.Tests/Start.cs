@@ -15,6 +15,9 @@ namespace Game.Tests
         public readonly string Saves = Temp();
         public readonly string Data;
 
+        /// <summary>What the last run wrote to standard error, such as an exception in a script.</summary>
+        public string Errors { get; private set; }
+
         public Start(bool ownData = false)
         {
             if (!ownData) return;
@@ -92,15 +95,18 @@ namespace Game.Tests
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
+                RedirectStandardError = true,
                 UseShellExecute = false,
             };
             start.Environment["GAME_PERSISTENT_DATA_PATH"] = Saves;
             start.Environment["GAME_DATA_PATH"] = Data ?? Shipped;
             using var process = Process.Start(start);
             var output = process.StandardOutput.ReadToEndAsync();
+            var errors = process.StandardError.ReadToEndAsync();
             process.StandardInput.Write(string.Join("\n", commands) + "\n");
             process.StandardInput.Close();
             if (!process.WaitForExit(120000)) process.Kill();
+            Errors = errors.Result;
             return output.Result;
         }
 
