@@ -93,8 +93,8 @@ namespace UI
             // Lookup includes inactive children so that hidden slots are found.
             currentNumbers = GetComponentsInChildren<ColorNumber>(true);
             ShowNumbers(GetFirstPage());
-            // currentPage is reset to 0 even though the page shown may be a later one.
-            currentPage = 0;
+            // The page shown is the current one, so paging moves on from it.
+            currentPage = GetFirstPage();
         }
 
         private int GetFirstPage()

@@ -211,13 +211,18 @@ namespace Game.Tests
         {
             using var game = Pictures();
             game.Picture("Art/B/1.png", Enumerable.Repeat("defghijk", 10).ToArray());
-            string[] shown = Shown(game.Run(Play("click Game Scene/Buttons/Exit", "click Levels Scene/Categories/#1", "click Levels Scene/Levels/Level 1",
-                $"show {Palette}", $"click {Palette}/Down", $"show {Palette}", $"click {Palette}/Down", $"show {Palette}", $"click {Palette}/Up", $"show {Palette}")));
+            var firstSixColours = Enumerable.Range(0, 6).Select(column => $"drag {Cells(Enumerable.Range(0, 10).Select(row => row * 8 + column).ToArray())}");
+            string[] shown = Shown(game.Run(Play(new[] { "click Game Scene/Buttons/Exit", "click Levels Scene/Categories/#1", "click Levels Scene/Levels/Level 1",
+                $"show {Palette}", $"click {Palette}/Down", $"show {Palette}", $"click {Palette}/Down", $"show {Palette}", $"click {Palette}/Up", $"show {Palette}" }
+                .Concat(firstSixColours).Concat(new[] { "click Game Scene/Buttons/Exit", "click Levels Scene/Levels/Level 1", $"show {Palette}", $"click {Palette}/Up", $"show {Palette}" }).ToArray())));
             Assert.Equal(6, Regex.Matches(shown[1], "Color \\d button").Count);
             Assert.Matches("0 Color 1 button\\s+0 Front[^\n]*\\s+1 Chosen", shown[1]);
             Assert.Matches("0 Color 1 button\\s+0 Front[^\n]*\\s+3 Number text \"7\"\\s+1 Color 2 button\\s+0 Front[^\n]*\\s+3 Number text \"8\"\\s+6 Up", shown[2]);
             Assert.Equal(shown[2], shown[3]);
             Assert.Equal(shown[1], shown[4]);
+            // Reopened with the first six colours done, it starts on the second page and pages up from there.
+            Assert.Matches("0 Color 1 button\\s+0 Front[^\n]*\\s+1 Chosen[^\n]*\\s+3 Number text \"7\"", shown[5]);
+            Assert.Equal(6, Regex.Matches(shown[6], "Color \\d button disabled").Count);
         }
 
         [Fact]
