@@ -22,11 +22,11 @@ public class Test : MonoBehaviour
 
         int count = 1;
 
-        for(int k = 0; k < texture.width; k++)
+        for(int k = 0; k < texture.height; k++)
         {
-            for(int j = 0; j < texture.height; j++)
+            for(int j = 0; j < texture.width; j++)
             {
-                var color = texture.GetPixel(k, j);
+                var color = texture.GetPixel(j, texture.height - 1 - k);
 
                 // Drops alpha so that colours differing only in transparency count as one entry.
                 Color32 color32 = new Color(color.r, color.g, color.b);
@@ -49,7 +49,7 @@ public class Test : MonoBehaviour
                 current += Vector3.right * distance;
             }
 
-            // Each column of texture pixels is laid out as a screen row, one step down per column.
+            // Each row of texture pixels, from the top, is laid out as a screen row, one step down per row.
             current = start + Vector3.down * distance * (k + 1);
         }
         Debug.Log(count);

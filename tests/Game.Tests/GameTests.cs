@@ -228,10 +228,15 @@ namespace Game.Tests
         [Fact]
         public void TheTestSceneLaysOutTheLionAndTheWheelScalesIt()
         {
-            using var game = new Start();
+            using var game = new Start(ownData: true);
             string[] shown = Shown(game.Run("load Test", "show Grid", "scroll 0.5", "show Grid"));
             Assert.Equal(64, Regex.Matches(shown[1], "Cell\\(Clone\\)").Count);
             Assert.StartsWith("0 Grid scale 1.50", shown[2].Split('\n')[1]);
+
+            game.Picture("Images/Lion.png", "abcd", "efgh");
+            shown = Shown(game.Run("load Test", "show Grid"));
+            Assert.Matches("0 Cell\\(Clone\\) at -2.00,1.00[^\n]*\\s+1 Cell\\(Clone\\) at -1.00,1.00[^\n]*\\s+2 Cell\\(Clone\\) at 0.00,1.00[^\n]*\\s+3 Cell\\(Clone\\) at 1.00,1.00[^\n]*\\s+4 Cell\\(Clone\\) at -2.00,0.00", shown[1]);
+            Assert.Equal(8, Regex.Matches(shown[1], "Cell\\(Clone\\)").Count);
         }
     }
 }
