@@ -416,6 +416,7 @@ namespace UI
             {
                 destroyAll();
                 destroyAll = null;
+                Gameplay.instance.Reset();
                 gameData.CurrentProfile.CurrnetArt = gameData.CurrentProfile.CurrnetArt.NextArt;
                 colorNumbers.RemoveData();
                 if (!numbersParent.parent.Equals(gameplay))

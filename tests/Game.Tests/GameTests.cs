@@ -133,7 +133,7 @@ namespace Game.Tests
             Assert.Matches("\"bestTime\":6\\d\\.", game.SaveFile);
 
             shown = Shown(game.Run("wait 8", "click Title/Play", "click Levels Scene/Levels/Level 1", $"show {Palette}", "wait 2", "key Keypad0",
-                "show Game Scene/Score Window", "click Game Scene/Score Window/Score Panel/Replay", "show Game Scene", "key Keypad0",
+                "show Game Scene/Score Window", "click Game Scene/Score Window/Score Panel/Replay", "show Game Scene", "key Keypad0", "click Game Scene/Buttons/Undo",
                 "click Game Scene/Score Window/Score Panel/Next", "show Game Scene", "key Keypad0", "click Game Scene/Score Window/Score Panel/Next", "show"));
             Assert.Matches("Time text \"00:02\"\\s+4 Best text \"00:02\"", shown[2]);
             Assert.DoesNotContain("Score Window", shown[3]);
