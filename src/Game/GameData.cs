@@ -227,6 +227,10 @@ namespace Game {
             if (find != null)
             {
                 this.profiles.Remove(find);
+                if (find == this.currentProfile)
+                {
+                    this.CurrentProfile = null;
+                }
                 return true;
             }
             else
