@@ -59,20 +59,22 @@ namespace Game
                     {
                         WWW www = new WWW("file:///" + lastpath);
                         yield return www;
+                        Texture2D texture = www.texture;
+                        www.Dispose();
                         // The pivot is bottom-left at 10 pixels per unit, and the rect is sized to
-                        // the image in pixels.
-                        SplashScreenImages[i].sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0), 10);
-                        SplashScreenTransfroms[i].sizeDelta = new Vector2(www.texture.width, www.texture.height);
+                        // the image in pixels. Found images fill the slots in order from the first.
+                        SplashScreenImages[count].sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0), 10);
+                        SplashScreenTransfroms[count].sizeDelta = new Vector2(texture.width, texture.height);
                         count++;
                     }
                 }
                 // Only files actually found are counted; when none are found, the serialized count
-                // stays.
+                // stays and the screens show as they are.
                 if(count > 0)
                 {
                     SplashScreenCount = count;
-                    StartCoroutine(SetSplash(CurrentSplashScreen));
                 }
+                StartCoroutine(SetSplash(CurrentSplashScreen));
             }
             else if (Directory.Exists(Application.dataPath + "/Resources/logo/"))
             {
@@ -86,16 +88,18 @@ namespace Game
                     {
                         WWW www = new WWW("file:///" + lastpath);
                         yield return www;
-                        SplashScreenImages[i].sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0), 10);
-                        SplashScreenTransfroms[i].sizeDelta = new Vector2(www.texture.width, www.texture.height);
+                        Texture2D texture = www.texture;
+                        www.Dispose();
+                        SplashScreenImages[count].sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0), 10);
+                        SplashScreenTransfroms[count].sizeDelta = new Vector2(texture.width, texture.height);
                         count++;
                     }
                 }
                 if (count > 0)
                 {
                     SplashScreenCount = count;
-                    StartCoroutine(SetSplash(CurrentSplashScreen));
                 }
+                StartCoroutine(SetSplash(CurrentSplashScreen));
             }
             else
             {

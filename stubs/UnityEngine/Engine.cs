@@ -268,6 +268,9 @@ namespace UnityEngine
             texture = new Texture2D(2, 2);
             texture.LoadImage(System.IO.File.ReadAllBytes(url.Substring("file:///".Length)));
         }
+
+        // The file is read whole at once, so there is nothing left to release.
+        public void Dispose() { }
     }
 }
 
