@@ -166,7 +166,12 @@ namespace Loader
                                     }
                                 }
                                 else
+                                {
                                     profile.ReturnArt(levels[j], categories[i]).NextArt = null;
+                                    // A category's only art is its first one as well.
+                                    if (j == 0 && profile.ReturnArt(levels[j], categories[i]).State.Equals(ArtState.NotAvailable))
+                                        profile.ReturnArt(levels[j], categories[i]).State = ArtState.NotStarted;
+                                }
                             }
                             else
                             {
