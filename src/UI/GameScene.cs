@@ -119,6 +119,7 @@ namespace UI
             }
             else
             {
+                Destroy(art);
                 return;
             }
 
@@ -140,6 +141,7 @@ namespace UI
             {
                 // A null currentArt means a fresh start. Only then does the stack record every
                 // cell id and build its colour array.
+                Destroy(currentArt);
                 currentArt = null;
             }
 
@@ -229,6 +231,8 @@ namespace UI
             }
 
             SetStartScale(art.height);
+            // The source image is read; the stack keeps only its own texture.
+            Destroy(art);
         }
         private Number CreateNumber(int x, int y, Color32 color, int number, int colorId)
         {

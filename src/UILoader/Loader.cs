@@ -19,8 +19,7 @@ namespace UILoader
             if (!Directory.Exists(path))
                 return null;
 
-            Texture2D level = new Texture2D(100, 100);
-            level = GetTexture(name);
+            Texture2D level = GetTexture(name);
 
             if (level == null)
                 return null;
