@@ -61,8 +61,9 @@ public class ButtonState : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     private void OnEnable()
     {
-        // Resets to the normal look on each enable, since a panel may have been hidden mid-hover.
-        ButtonImage.sprite = Normal;
+        // Resets to the normal look on each enable, since a panel may have been hidden mid-hover;
+        // a disabled button keeps its disabled look.
+        ButtonImage.sprite = OnDisabled ? Disable : Normal;
 
         OnHover = false;
     }

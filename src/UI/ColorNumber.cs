@@ -29,8 +29,8 @@ namespace UI
         }
 
         /// <summary>
-        /// Init runs again each time the palette page is shown. AddListener does not remove earlier
-        /// listeners, so one click may fire ChooseNumber once per previous Init.
+        /// Init runs again each time the palette page is shown, so the earlier click listener is
+        /// removed first and one click fires ChooseNumber once.
         /// </summary>
         public void Init(int numberID, Color color, ChooseNumber ChooseNumber)
         {
@@ -38,6 +38,7 @@ namespace UI
             this.color = color;
             front.color = this.color;
             button = GetComponent<Button>();
+            button.onClick.RemoveAllListeners();
             button.onClick.AddListener(() => ChooseNumber(this.numberID, this.color));
             text = GetComponentInChildren<TextMeshPro>();
             text.text = numberID.ToString();

@@ -18,6 +18,7 @@ namespace UI
             if (page == 0)
             {
                 toggle.isOn = true;
+                isOn = true;
             }
             else
             {
