@@ -75,17 +75,17 @@ namespace Game
             if(this.gameData.CurrentProfile != null && !MainController.instance.Tutorial)
             {
                 this.gameData.CurrentProfile.CurrentCategory = gameData.CurrentProfile.Catagories[0];
-                this.gameData.CurrentProfile.CurrnetArt = this.gameData.CurrentProfile.Arts[0];
+                this.gameData.CurrentProfile.CurrentArt = this.gameData.CurrentProfile.Arts[0];
                 ScenesManager.GameScene();
                 MainController.instance.Tutorial = true;
             }      
         }
 
         public void GetArt(string name) {
-            // Looks the art up in the current category. When nothing matches, CurrnetArt becomes
+            // Looks the art up in the current category. When nothing matches, CurrentArt becomes
             // null and the scene does not change.
-            this.gameData.CurrentProfile.CurrnetArt = this.gameData.CurrentProfile.ReturnArt(name,this.Category);
-            if(this.gameData.CurrentProfile.CurrnetArt==null)
+            this.gameData.CurrentProfile.CurrentArt = this.gameData.CurrentProfile.ReturnArt(name,this.Category);
+            if(this.gameData.CurrentProfile.CurrentArt==null)
             {
                 Debug.Log("Art is null");
                 return;

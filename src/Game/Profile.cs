@@ -151,7 +151,7 @@ namespace Game
                 this.currentCategory = value;
             }
         }
-        public Art CurrnetArt
+        public Art CurrentArt
         {
             get
             {
@@ -168,13 +168,13 @@ namespace Game
         /// still NotAvailable. A next art that was already started or finished keeps its state.
         /// </summary>
         public void CurrentDone() {
-            if(this.CurrnetArt!=null)
+            if(this.CurrentArt!=null)
             {
-                if(this.CurrnetArt.State.Equals(ArtState.Done)&&this.CurrnetArt.NextArt!=null)
+                if(this.CurrentArt.State.Equals(ArtState.Done)&&this.CurrentArt.NextArt!=null)
                 {
-                    if(this.CurrnetArt.NextArt.State.Equals(ArtState.NotAvailable))
+                    if(this.CurrentArt.NextArt.State.Equals(ArtState.NotAvailable))
                     {
-                        this.CurrnetArt.NextArt.State = ArtState.NotStarted;
+                        this.CurrentArt.NextArt.State = ArtState.NotStarted;
                     }
                 }
             }

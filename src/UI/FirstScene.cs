@@ -546,7 +546,7 @@ namespace UI
                 GetCatagories();
 
                 gameData.CurrentProfile.CurrentCategory = gameData.CurrentProfile.Catagories[0];
-                gameData.CurrentProfile.CurrnetArt = gameData.CurrentProfile.Arts[0];
+                gameData.CurrentProfile.CurrentArt = gameData.CurrentProfile.Arts[0];
 
                 ScenesManager.GameScene();
                 MainController.instance.Tutorial = true;

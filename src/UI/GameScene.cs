@@ -44,7 +44,7 @@ namespace UI
             {
                 try
                 {
-                    gameData.CurrentProfile.CurrnetArt.BgColor = value;
+                    gameData.CurrentProfile.CurrentArt.BgColor = value;
                 }
                 catch (Exception)
                 {
@@ -72,12 +72,12 @@ namespace UI
             MainController.instance.PlayEffect(MainController.Music.EnterLevel);
             if (gameData.CurrentProfile != null)
             {
-                if (gameData.CurrentProfile.Catagories[0] == gameData.CurrentProfile.CurrentCategory && gameData.CurrentProfile.CurrnetArt == gameData.CurrentProfile.Arts[0])
+                if (gameData.CurrentProfile.Catagories[0] == gameData.CurrentProfile.CurrentCategory && gameData.CurrentProfile.CurrentArt == gameData.CurrentProfile.Arts[0])
                 {
                     tutorial = true;
                 }
-                ShowLevel(gameData.CurrentProfile.CurrentCategory, gameData.CurrentProfile.CurrnetArt.Name);
-                colorPicker.CurrentColor = gameData.CurrentProfile.CurrnetArt.BgColor;
+                ShowLevel(gameData.CurrentProfile.CurrentCategory, gameData.CurrentProfile.CurrentArt.Name);
+                colorPicker.CurrentColor = gameData.CurrentProfile.CurrentArt.BgColor;
             }
             optionsPanel.Init(gameData);
 
@@ -96,9 +96,9 @@ namespace UI
         {
             // A finished art that is opened again is timed from zero, so its best time is compared
             // against a fresh run.
-            if (gameData.CurrentProfile.CurrnetArt.State.Equals(ArtState.Done))
+            if (gameData.CurrentProfile.CurrentArt.State.Equals(ArtState.Done))
             {
-                gameData.CurrentProfile.CurrnetArt.CurrentTime = 0;
+                gameData.CurrentProfile.CurrentArt.CurrentTime = 0;
             }
 
             numbers.Clear();
@@ -145,7 +145,7 @@ namespace UI
                 currentArt = null;
             }
 
-            Stack stack = new Stack(currentArt, art.width, art.height, $"{Application.persistentDataPath}/Arts/{gameData.CurrentProfile.Name}/{category}/", name + ".png", gameData.CurrentProfile.CurrnetArt, 4);
+            Stack stack = new Stack(currentArt, art.width, art.height, $"{Application.persistentDataPath}/Arts/{gameData.CurrentProfile.Name}/{category}/", name + ".png", gameData.CurrentProfile.CurrentArt, 4);
 
             Gameplay.instance.GameStack = stack;
 
@@ -297,7 +297,7 @@ namespace UI
         {
             // Progress images are written only for unfinished arts. Done arts keep their state in
             // the profile.
-            if (!gameData.CurrentProfile.CurrnetArt.State.Equals(ArtState.Done))
+            if (!gameData.CurrentProfile.CurrentArt.State.Equals(ArtState.Done))
             {
                 Gameplay.instance.GameStack.SaveAll();
             }
@@ -376,19 +376,19 @@ namespace UI
             isOn = false;
             gameData.CurrentProfile.CurrentDone();
             // A best time of 0 means none has been recorded yet.
-            if (gameData.CurrentProfile.CurrnetArt.BestTime == 0 || gameData.CurrentProfile.CurrnetArt.BestTime > gameData.CurrentProfile.CurrnetArt.CurrentTime)
+            if (gameData.CurrentProfile.CurrentArt.BestTime == 0 || gameData.CurrentProfile.CurrentArt.BestTime > gameData.CurrentProfile.CurrentArt.CurrentTime)
             {
-                gameData.CurrentProfile.CurrnetArt.BestTime = gameData.CurrentProfile.CurrnetArt.CurrentTime;
+                gameData.CurrentProfile.CurrentArt.BestTime = gameData.CurrentProfile.CurrentArt.CurrentTime;
             }
             // Saved once the next picture is unlocked and the best time kept.
             SaveProfile();
-            scorePanel.SetTime(numbersParent.GetComponent<RectTransform>(), gameData.CurrentProfile.CurrnetArt.CurrentTime, gameData.CurrentProfile.CurrnetArt.BestTime);
+            scorePanel.SetTime(numbersParent.GetComponent<RectTransform>(), gameData.CurrentProfile.CurrentArt.CurrentTime, gameData.CurrentProfile.CurrentArt.BestTime);
 
             scorePanel.transform.parent.gameObject.SetActive(true);
         }
         public void Replay()
         {
-            string path = Application.persistentDataPath + $"/Arts/{gameData.CurrentProfile.Name}/{gameData.CurrentProfile.CurrentCategory}/{gameData.CurrentProfile.CurrnetArt.Name}.png";
+            string path = Application.persistentDataPath + $"/Arts/{gameData.CurrentProfile.Name}/{gameData.CurrentProfile.CurrentCategory}/{gameData.CurrentProfile.CurrentArt.Name}.png";
 
             // Deleting the progress file makes ShowLevel rebuild the art as a fresh start.
             if (System.IO.File.Exists(path))
@@ -401,7 +401,7 @@ namespace UI
             destroyAll = null;
             Gameplay.instance.Reset();
             colorNumbers.RemoveData();
-            ShowLevel(gameData.CurrentProfile.CurrentCategory, gameData.CurrentProfile.CurrnetArt.Name);
+            ShowLevel(gameData.CurrentProfile.CurrentCategory, gameData.CurrentProfile.CurrentArt.Name);
             scorePanel.transform.parent.gameObject.SetActive(false);
 
             isOn = true;
@@ -416,20 +416,20 @@ namespace UI
         private void Next()
         {
             // With no next art, leaving the scene is the only way on.
-            if (gameData.CurrentProfile.CurrnetArt.NextArt != null)
+            if (gameData.CurrentProfile.CurrentArt.NextArt != null)
             {
                 destroyAll();
                 destroyAll = null;
                 Gameplay.instance.Reset();
-                gameData.CurrentProfile.CurrnetArt = gameData.CurrentProfile.CurrnetArt.NextArt;
+                gameData.CurrentProfile.CurrentArt = gameData.CurrentProfile.CurrentArt.NextArt;
                 colorNumbers.RemoveData();
                 if (!numbersParent.parent.Equals(gameplay))
                 {
                     numbersParent.SetParent(gameplay);
                 }
                 Recover();
-                ShowLevel(gameData.CurrentProfile.CurrentCategory, gameData.CurrentProfile.CurrnetArt.Name);
-                colorPicker.CurrentColor = gameData.CurrentProfile.CurrnetArt.BgColor;
+                ShowLevel(gameData.CurrentProfile.CurrentCategory, gameData.CurrentProfile.CurrentArt.Name);
+                colorPicker.CurrentColor = gameData.CurrentProfile.CurrentArt.BgColor;
                 scorePanel.transform.parent.gameObject.SetActive(false);
                 isOn = true;
             }
@@ -441,7 +441,7 @@ namespace UI
         public void Update()
         {
             // Time accumulates every frame, whether or not input is on.
-            gameData.CurrentProfile.CurrnetArt.CurrentTime += Time.deltaTime;
+            gameData.CurrentProfile.CurrentArt.CurrentTime += Time.deltaTime;
             if (Input.GetKeyDown(KeyCode.Keypad0))
             {
                 // Keypad 0 calls Pass on every cell, but only when a Cheats.txt file sits beside
