@@ -20,7 +20,7 @@ namespace Game
 
         /// <summary>
         /// Reads and writes through the current profile. With no profile selected it uses the
-        /// category field, which GetCatagories sets to the first category.
+        /// category field, which GetCategories sets to the first category.
         /// </summary>
         public string Category
         {
@@ -63,18 +63,18 @@ namespace Game
                     SaveManager.Save(this.gameData);
                 }
 
-                this.GetCatagories();
+                this.GetCategories();
             }
             else
             {
-                this.GetCatagories();
+                this.GetCategories();
             }
             // Until the tutorial flag is set, this jumps straight into the first art of the first
             // category, then sets the flag so it happens once per profile. It needs a profile with
             // at least one art.
             if(this.gameData.CurrentProfile != null && !MainController.instance.Tutorial)
             {
-                this.gameData.CurrentProfile.CurrentCategory = gameData.CurrentProfile.Catagories[0];
+                this.gameData.CurrentProfile.CurrentCategory = gameData.CurrentProfile.Categories[0];
                 this.gameData.CurrentProfile.CurrentArt = this.gameData.CurrentProfile.Arts[0];
                 ScenesManager.GameScene();
                 MainController.instance.Tutorial = true;
@@ -97,18 +97,18 @@ namespace Game
         /// Refreshes the category list on every start and keeps a saved current category,
         /// defaulting to the first. The parser must return at least one category.
         /// </summary>
-        void GetCatagories() {
-            List<string> catagories = Parser.GetCatagories();
+        void GetCategories() {
+            List<string> categories = Parser.GetCategories();
             if(this.gameData.CurrentProfile!=null)
             {
-                this.gameData.CurrentProfile.Catagories = catagories.ToArray();
+                this.gameData.CurrentProfile.Categories = categories.ToArray();
             }
-            this.category = catagories[0];
+            this.category = categories[0];
             if (this.gameData.CurrentProfile != null && this.gameData.CurrentProfile.CurrentCategory == null)
             {
-                this.gameData.CurrentProfile.CurrentCategory = catagories[0];
+                this.gameData.CurrentProfile.CurrentCategory = categories[0];
             }
-            UI.LevelsScene.instance.ShowCatagories(catagories.ToArray());
+            UI.LevelsScene.instance.ShowCategories(categories.ToArray());
             UI.LevelsScene.instance.ChooseCategory(this.Category); 
         }
     }

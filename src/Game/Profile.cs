@@ -129,7 +129,7 @@ namespace Game
                 this.arts = value;
             }
         }
-        public string[] Catagories
+        public string[] Categories
         {
             get
             {

@@ -12,19 +12,19 @@ namespace Loader
     /// </summary>
     public static class Parser
     {
-        public static List<string> GetCatagories()
+        public static List<string> GetCategories()
         {
             DirectoryInfo[] directories = (new DirectoryInfo(Application.dataPath + "/Resources/Art")).GetDirectories();
 
-            List<string> catagories = new List<string>();
+            List<string> categories = new List<string>();
 
             for (int i = 0; i < directories.Length; i++)
-                catagories.Add(directories[i].Name);
+                categories.Add(directories[i].Name);
 
             // Windows lists folders in name order; elsewhere the order is not set.
-            catagories.Sort(string.CompareOrdinal);
+            categories.Sort(string.CompareOrdinal);
 
-            return catagories;
+            return categories;
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace Loader
         /// </summary>
         public static void SetProfile(Profile profile)
         {
-            var categories = GetCatagories();
+            var categories = GetCategories();
 
             if (categories != null)
             {
@@ -139,7 +139,7 @@ namespace Loader
         /// </summary>
         public static void CheckAndUpdate(Profile profile)
         {
-            var categories = GetCatagories();
+            var categories = GetCategories();
 
             if (categories != null)
             {

@@ -482,7 +482,7 @@ namespace UI
         /// </summary>
         private Texture2D GetTexture()
         {
-            List<string> categories = Loader.Parser.GetCatagories();
+            List<string> categories = Loader.Parser.GetCategories();
 
             if (categories != null && categories.Count > 0)
             {
@@ -543,9 +543,9 @@ namespace UI
                     Settings.SaveManager.Save(gameData);
                 }
 
-                GetCatagories();
+                GetCategories();
 
-                gameData.CurrentProfile.CurrentCategory = gameData.CurrentProfile.Catagories[0];
+                gameData.CurrentProfile.CurrentCategory = gameData.CurrentProfile.Categories[0];
                 gameData.CurrentProfile.CurrentArt = gameData.CurrentProfile.Arts[0];
 
                 ScenesManager.GameScene();
@@ -563,18 +563,18 @@ namespace UI
         }
         #endregion
 
-        private void GetCatagories()
+        private void GetCategories()
         {
-            List<string> catagories = Loader.Parser.GetCatagories();
+            List<string> categories = Loader.Parser.GetCategories();
 
             if (gameData.CurrentProfile != null)
             {
-                gameData.CurrentProfile.Catagories = catagories.ToArray();
+                gameData.CurrentProfile.Categories = categories.ToArray();
             }
 
             // Runs even when CurrentProfile is null, and then fails; an empty category list fails
             // too.
-            gameData.CurrentProfile.CurrentCategory = catagories[0];
+            gameData.CurrentProfile.CurrentCategory = categories[0];
         }
 
 

@@ -72,7 +72,7 @@ namespace UI
             MainController.instance.PlayEffect(MainController.Music.EnterLevel);
             if (gameData.CurrentProfile != null)
             {
-                if (gameData.CurrentProfile.Catagories[0] == gameData.CurrentProfile.CurrentCategory && gameData.CurrentProfile.CurrentArt == gameData.CurrentProfile.Arts[0])
+                if (gameData.CurrentProfile.Categories[0] == gameData.CurrentProfile.CurrentCategory && gameData.CurrentProfile.CurrentArt == gameData.CurrentProfile.Arts[0])
                 {
                     tutorial = true;
                 }

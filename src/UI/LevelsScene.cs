@@ -29,12 +29,12 @@ namespace UI
 
             gameData = MainController.instance.Data;
         }
-        public void ShowCatagories(string[] catagories)
+        public void ShowCategories(string[] names)
         {
             // Slots need the profile before ChooseCategory shows any levels.
             levels.Init(ChooseLevel, gameData.CurrentProfile);
             categories.gameObject.SetActive(true);
-            categories.Init(catagories, ChooseCategory);
+            categories.Init(names, ChooseCategory);
             ChooseCategory(Manager.instance.Category);
         }
         public void ShowLevels()

@@ -47,12 +47,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GetCatagoriesSortsTheFolderNames()
+        public void GetCategoriesSortsTheFolderNames()
         {
             Pictures("b", "1");
             Pictures("C", "1");
             Pictures("a", "1");
-            Assert.Equal(new[] { "C", "a", "b" }, Parser.GetCatagories());
+            Assert.Equal(new[] { "C", "a", "b" }, Parser.GetCategories());
         }
 
         [Fact]
