@@ -21,7 +21,7 @@ namespace Game
 
         public List<GameObject> SplashScreenObjects { get => splashScreenObjects; set => splashScreenObjects = value; }
         public List<Image> SplashScreenImages { get => splashScreenImages; set => splashScreenImages = value; }
-        public List<RectTransform> SplashScreenTransfroms { get => splashScreenTransforms; set => splashScreenTransforms = value; }
+        public List<RectTransform> SplashScreenTransforms { get => splashScreenTransforms; set => splashScreenTransforms = value; }
         public int SplashScreenCount { get => splashScreenCount; set => splashScreenCount = value; }
         public int CurrentSplashScreen { get => currentSplashScreen; set => currentSplashScreen = value; }
         public bool Initialized { get => initialized; set => initialized = value; }
@@ -64,7 +64,7 @@ namespace Game
                         // The pivot is bottom-left at 10 pixels per unit, and the rect is sized to
                         // the image in pixels. Found images fill the slots in order from the first.
                         SplashScreenImages[count].sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0), 10);
-                        SplashScreenTransfroms[count].sizeDelta = new Vector2(texture.width, texture.height);
+                        SplashScreenTransforms[count].sizeDelta = new Vector2(texture.width, texture.height);
                         count++;
                     }
                 }
@@ -91,7 +91,7 @@ namespace Game
                         Texture2D texture = www.texture;
                         www.Dispose();
                         SplashScreenImages[count].sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0), 10);
-                        SplashScreenTransfroms[count].sizeDelta = new Vector2(texture.width, texture.height);
+                        SplashScreenTransforms[count].sizeDelta = new Vector2(texture.width, texture.height);
                         count++;
                     }
                 }

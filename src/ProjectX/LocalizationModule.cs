@@ -19,7 +19,7 @@ namespace ProjectX
         #region Properties
         public string Key { get { return key; } set { key = value; } }
         public TMP_Text LocalizableText { get { return localizableText; } set { localizableText = value; } }
-        public bool ToLowe { get { return toLower; } set { toLower = value; } }
+        public bool ToUpper { get { return toLower; } set { toLower = value; } }
 
         #endregion
 
@@ -32,8 +32,8 @@ namespace ProjectX
         {
             string text = Localizator.GetText(Key);
 
-            // Despite the names ToLowe and toLower, this uppercases the text.
-            if (ToLowe)
+            // The serialized field keeps the name toLower, but this uppercases the text.
+            if (ToUpper)
                 text = text.ToUpper();
 
             if (LocalizableText != null)

@@ -55,7 +55,7 @@ namespace ProjectX
         public UnityEvent RightMouseButtonDown { get { return rightMouseButtonDown; } set { rightMouseButtonDown = value; } }
         public UnityEvent ButtonEvent { get { return buttonEvent; } set { buttonEvent = value; } }
         public UnityEvent NoActionEvent { get { return noActionEvent; } set { noActionEvent = value; } }
-        public UnityEvent DisableActionEvenet { get { return disableActionEvent; } set { disableActionEvent = value; } }
+        public UnityEvent DisableActionEvent { get { return disableActionEvent; } set { disableActionEvent = value; } }
         public List<UnityEvent> OtherEvents { get { return otherEvents; } set { otherEvents = value; } }
 
         #endregion
@@ -110,13 +110,13 @@ namespace ProjectX
             if (Input.GetMouseButtonUp(0))
             {
                 LeftMouseButtonDown.Invoke();
-                DisableActionEvenet.Invoke();
+                DisableActionEvent.Invoke();
                 CurrentNoActionTime = 0;
             }
             else if (Input.GetMouseButtonUp(1))
             {
                 RightMouseButtonDown.Invoke();
-                DisableActionEvenet.Invoke();
+                DisableActionEvent.Invoke();
                 CurrentNoActionTime = 0;
             }
         }
@@ -129,7 +129,7 @@ namespace ProjectX
         {
             Initialize();
             Enabled.Invoke();
-            DisableActionEvenet.Invoke();
+            DisableActionEvent.Invoke();
             CurrentNoActionTime = 0;
         }
 
@@ -137,7 +137,7 @@ namespace ProjectX
         {
             Finalize();
             Disabled.Invoke();
-            DisableActionEvenet.Invoke();
+            DisableActionEvent.Invoke();
             CurrentNoActionTime = 0;
         }
 
@@ -174,7 +174,7 @@ namespace ProjectX
             try
             {
                 OtherEvents[value].Invoke();
-                DisableActionEvenet.Invoke();
+                DisableActionEvent.Invoke();
                 CurrentNoActionTime = 0;
             }
             catch { }

@@ -27,7 +27,7 @@ namespace UI
 
         private Game.GameData gameData;
 
-        private Coroutine titleGoroutine;
+        private Coroutine titleCoroutine;
 
         Texture2D texture;
 
@@ -279,10 +279,10 @@ namespace UI
 
             ShowNumbers();
 
-            if (titleGoroutine != null)
+            if (titleCoroutine != null)
             {
-                StopCoroutine(titleGoroutine);
-                titleGoroutine = null;
+                StopCoroutine(titleCoroutine);
+                titleCoroutine = null;
             }
         }
         #endregion
@@ -373,7 +373,7 @@ namespace UI
 
             if (numbersData.Count > 0)
             {
-                titleGoroutine = StartCoroutine(Wayting(numbersData[UnityEngine.Random.Range(0, numbersData.Count)]));
+                titleCoroutine = StartCoroutine(Waiting(numbersData[UnityEngine.Random.Range(0, numbersData.Count)]));
             }
 
             numbers.GetComponent<RectTransform>().sizeDelta = new Vector2(769f - height * 2, height * texture.height);
@@ -381,7 +381,7 @@ namespace UI
 
         #region Create
 
-        private IEnumerator Wayting(NumberData numberData)
+        private IEnumerator Waiting(NumberData numberData)
         {
             // One tile about every 0.025 seconds, though frame rate limits it.
             yield return new WaitForSeconds(0.025f);
@@ -393,10 +393,10 @@ namespace UI
         {
             if (numbersData.Count == 0)
             {
-                if (titleGoroutine != null)
+                if (titleCoroutine != null)
                 {
-                    StopCoroutine(titleGoroutine);
-                    titleGoroutine = null;
+                    StopCoroutine(titleCoroutine);
+                    titleCoroutine = null;
                 }
 
                 return;
@@ -416,7 +416,7 @@ namespace UI
                 }
             }
 
-            titleGoroutine = StartCoroutine(Wayting(numberData));
+            titleCoroutine = StartCoroutine(Waiting(numberData));
         }
 
         private NumberData GetNumber(Color color)

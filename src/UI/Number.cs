@@ -12,7 +12,7 @@ namespace UI
     public class Number : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
     {
         public delegate void Select(Number instance, int number, bool state);
-        public delegate void Delete(Number nubmer);
+        public delegate void Delete(Number number);
         private Select selectThis = null;
         private Delete delete = null;
         private RectTransform rect = null;

@@ -56,8 +56,8 @@ namespace UI
             // Formats time as mm:ss, so 125.7 gives "02:05". Minutes are not wrapped, so 6000
             // seconds shows "100:00".
             int seconds = (int)(time % 60);
-            int minuts = (time / 60) < 1 ? 0 : Mathf.FloorToInt(time / 60);
-            return string.Format("{0}:{1}", minuts < 10 ? "0" + minuts.ToString() : minuts.ToString(),
+            int minutes = (time / 60) < 1 ? 0 : Mathf.FloorToInt(time / 60);
+            return string.Format("{0}:{1}", minutes < 10 ? "0" + minutes.ToString() : minutes.ToString(),
                 seconds < 10 ? "0" + seconds.ToString() : seconds.ToString());
         }
     }

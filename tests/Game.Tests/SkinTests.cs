@@ -100,7 +100,7 @@ namespace Game.Tests
             module.Key = "play";
             module.LocalizeText();
             Assert.Equal("Play", label.text);
-            module.ToLowe = true;
+            module.ToUpper = true;
             module.LocalizeText();
             Assert.Equal("PLAY", label.text);
             module.Key = "missing_key";
