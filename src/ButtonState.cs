@@ -167,11 +167,11 @@ public class ButtonState : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     /// </summary>
     public IEnumerator Pulsate()
     {
-        bool temp = true;
+        bool growing = true;
 
         while(true)
         {
-            if(temp)
+            if(growing)
             {
                 // The exact Vector3 compare still ends, since MoveTowards lands exactly on the
                 // target once within the step.
@@ -181,18 +181,18 @@ public class ButtonState : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
                 }
                 else
                 {
-                    temp = !temp;
+                    growing = !growing;
                 }
             }
             else
             {
-                if (gameObject.transform.localScale != new Vector3(1f, 1f, 1f))
+                if (gameObject.transform.localScale != Vector3.one)
                 {
-                    gameObject.transform.localScale = Vector3.MoveTowards(gameObject.transform.localScale, new Vector3(1f, 1f, 1f), 0.01f);
+                    gameObject.transform.localScale = Vector3.MoveTowards(gameObject.transform.localScale, Vector3.one, 0.01f);
                 }
                 else
                 {
-                    temp = !temp;
+                    growing = !growing;
                 }
             }
            

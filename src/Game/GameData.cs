@@ -196,13 +196,13 @@ namespace Game {
             // nothing.
             if (this.profiles.Count < 7 && profile == null)
             {
-                var profile1 = new Profile();
-                this.profiles.Add(profile1);
-                profile1.Name = name;
-                profile1.SetDefault();
+                var newProfile = new Profile();
+                this.profiles.Add(newProfile);
+                newProfile.Name = name;
+                newProfile.SetDefault();
                 // A new profile becomes current right away, and its default settings are applied
                 // at once.
-                this.CurrentProfile = profile1;
+                this.CurrentProfile = newProfile;
                 this.ResetSettings();
                 return true;
             }

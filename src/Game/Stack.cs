@@ -7,9 +7,9 @@ using UnityEngine;
 namespace Game
 {
     /// <summary>
-    /// Holds painted-cell entries in order. Despite the name, Last takes the oldest entry and Pop
-    /// the newest. Entries are written into the pixel array and saved as a PNG at path + name, so
-    /// path must end with a separator.
+    /// Holds painted-cell entries in order. Oldest takes the oldest entry and Pop the newest.
+    /// Entries are written into the pixel array and saved as a PNG at path + name, so path must
+    /// end with a separator.
     /// </summary>
     public class Stack
     {
@@ -97,7 +97,7 @@ namespace Game
         /// <summary>
         /// Removes and returns the oldest entry, or null when empty.
         /// </summary>
-        private StackState Last
+        private StackState Oldest
         {
             get
             {
@@ -289,7 +289,7 @@ namespace Game
             {
                 // Entries are taken oldest first, so later fills of the same pixel overwrite
                 // earlier ones.
-                StackState state = Last;
+                StackState state = Oldest;
                 if (state == null) break;
                 if (state.State)
                 {
@@ -345,7 +345,7 @@ namespace Game
         {
             while (count > 0)
             {
-                StackState state = Last;
+                StackState state = Oldest;
                 if (state == null) break;
                 if (state.State)
                 {

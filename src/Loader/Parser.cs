@@ -68,7 +68,7 @@ namespace Loader
         /// </summary>
         public static List<string> GetLevels(string path)
         {
-            List<string> nlevels = new List<string>();
+            List<string> levels = new List<string>();
 
             if (Directory.Exists(Application.dataPath + "/Resources/" + path))
             {
@@ -77,7 +77,7 @@ namespace Loader
 
                 // Split('.')[0] cuts the name at the first dot, so "a.b.png" gives "a".
                 for (int i = 0; i < filepaths.Length; i++)
-                    nlevels.Add(filepaths[i].Name.Split('.')[0]);
+                    levels.Add(filepaths[i].Name.Split('.')[0]);
             }
             else
             {
@@ -89,10 +89,10 @@ namespace Loader
                 Array.Sort(files, new Comparer());
 
                 for (int i = 0; i < files.Length; i++)
-                    nlevels.Add(files[i].name);
+                    levels.Add(files[i].name);
             }
 
-            return nlevels;
+            return levels;
         }
 
         /// <summary>

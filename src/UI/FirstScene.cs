@@ -164,13 +164,13 @@ namespace UI
                     return;
                 }
 
-                NumberFirstScene temp = null;
+                NumberFirstScene next = null;
 
                 // The first tile is picked at random and becomes the seed of the patch.
                 if (ids.Count == 0)
                 {
-                    temp = numbers[UnityEngine.Random.Range(0, numbers.Count)];
-                    ids.Add(temp.ID);
+                    next = numbers[UnityEngine.Random.Range(0, numbers.Count)];
+                    ids.Add(next.ID);
                 }
                 else
                 {
@@ -182,20 +182,20 @@ namespace UI
 
                         if (number != null)
                         {
-                            temp = number;
-                            ids.Add(temp.ID);
+                            next = number;
+                            ids.Add(next.ID);
                             break;
                         }
                     }
                 }
 
-                if (temp != null)
+                if (next != null)
                 {
-                    temp.ChangeColor(color, this.number);
+                    next.ChangeColor(color, this.number);
 
-                    numbers.Remove(temp);
+                    numbers.Remove(next);
 
-                    changeColor -= temp.ChangeColor;
+                    changeColor -= next.ChangeColor;
 
                     if (numbers.Count == 0)
                     {
@@ -357,7 +357,7 @@ namespace UI
             {
                 // Spreads about 130 steps of gray over the palette: with 5 colours the step is 26,
                 // giving 90, 116, 142 and so on.
-                byte strongness = (byte)Mathf.CeilToInt(130 / colors.Count);
+                byte step = (byte)Mathf.CeilToInt(130 / colors.Count);
 
                 Color32 color32 = new Color32(90, 90, 90, 255);
 
@@ -365,9 +365,9 @@ namespace UI
                 {
                     numbersData[k].GrayColor(color32);
 
-                    byte temp = (byte)(color32.r + strongness);
+                    byte shade = (byte)(color32.r + step);
 
-                    color32 = new Color32(temp, temp, temp, 255);
+                    color32 = new Color32(shade, shade, shade, 255);
                 }
             }
 
@@ -434,14 +434,13 @@ namespace UI
 
 
         /// <summary>
-        /// The parameter names are swapped: the caller passes column then row, and
-        /// NumberFirstScene.Init takes the same order.
+        /// The column x goes to NumberFirstScene.Init as its y, and the row y as its x.
         /// </summary>
-        private NumberFirstScene CreateNumber(NumberData numberData, float height, float width, int y, int x)
+        private NumberFirstScene CreateNumber(NumberData numberData, float height, float width, int x, int y)
         {
             NumberFirstScene num = Instantiate(number, numbers).GetComponent<NumberFirstScene>();
 
-            num.Init(numberData.Number, y, x, height, width);
+            num.Init(numberData.Number, x, y, height, width);
 
             numberData.AddNumber(num);
 
