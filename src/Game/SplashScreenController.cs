@@ -63,7 +63,7 @@ namespace Game
                         www.Dispose();
                         // The pivot is bottom-left at 10 pixels per unit, and the rect is sized to
                         // the image in pixels. Found images fill the slots in order from the first.
-                        SplashScreenImages[count].sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0), 10);
+                        SplashScreenImages[count].sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero, 10);
                         SplashScreenTransforms[count].sizeDelta = new Vector2(texture.width, texture.height);
                         count++;
                     }
@@ -90,7 +90,7 @@ namespace Game
                         yield return www;
                         Texture2D texture = www.texture;
                         www.Dispose();
-                        SplashScreenImages[count].sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0), 10);
+                        SplashScreenImages[count].sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero, 10);
                         SplashScreenTransforms[count].sizeDelta = new Vector2(texture.width, texture.height);
                         count++;
                     }

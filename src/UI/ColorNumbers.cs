@@ -106,7 +106,7 @@ namespace UI
                 {
                     // Integer division already floors, so this is the page of the first unfinished
                     // colour; index 7 gives page 1.
-                    return (int)Mathf.CeilToInt(i / 6);
+                    return Mathf.CeilToInt(i / 6);
                 }
             }
 

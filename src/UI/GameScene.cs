@@ -128,7 +128,7 @@ namespace UI
             // Saved progress is a per-profile copy of the art. A pixel that equals the source
             // pixel at the same index counts as already coloured.
             string pathToCurrentArt = Application.persistentDataPath + $"/Arts/{gameData.CurrentProfile.Name}/{category}/{name}.png";
-            var currentColors = (Color[])null;
+            Color[] currentColors = null;
 
 
             if (System.IO.File.Exists(pathToCurrentArt))
