@@ -134,7 +134,7 @@ namespace Game
         {
             // StackState does not override Equals, so this rejects only the same instance pushed
             // twice.
-            if (inStack(state)) return;
+            if (InStack(state)) return;
             if (count == Capacity)
             {
                 // Doubling needs a nonzero starting capacity; from 0 it would stay 0.
@@ -146,7 +146,7 @@ namespace Game
             if (state.State) state.Instance.Remove(colorNumbers[state.Number - 1]);
             count++;
         }
-        private bool inStack(StackState state)
+        private bool InStack(StackState state)
         {
             if (count == 0) return false;
             for (int i = 0; i < count; i++)
@@ -235,9 +235,9 @@ namespace Game
             }
         }
 
-        public Stack(Texture2D texture, int width, int height, string path, string name, Art art, int Capacity = 4)
+        public Stack(Texture2D texture, int width, int height, string path, string name, Art art, int capacity = 4)
         {
-            states = new StackState[Capacity];
+            states = new StackState[capacity];
             // With no texture, the pixels start as default Color, with all channels zero.
             if (texture == null)
             {

@@ -39,9 +39,9 @@ namespace Settings
 
                 using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
                 {
-                    Data devData = (Data)serializer.ReadObject(stream);
+                    Data data = (Data)serializer.ReadObject(stream);
                     stream.Close();
-                    return devData;
+                    return data;
                 }
             }
 

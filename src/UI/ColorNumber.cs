@@ -32,14 +32,14 @@ namespace UI
         /// Init runs again each time the palette page is shown, so the earlier click listener is
         /// removed first and one click fires ChooseNumber once.
         /// </summary>
-        public void Init(int numberID, Color color, ChooseNumber ChooseNumber)
+        public void Init(int numberID, Color color, ChooseNumber chooseNumber)
         {
             this.numberID = numberID;
             this.color = color;
             front.color = this.color;
             button = GetComponent<Button>();
             button.onClick.RemoveAllListeners();
-            button.onClick.AddListener(() => ChooseNumber(this.numberID, this.color));
+            button.onClick.AddListener(() => chooseNumber(this.numberID, this.color));
             text = GetComponentInChildren<TextMeshPro>();
             text.text = numberID.ToString();
         }

@@ -38,7 +38,7 @@ namespace UI
             }
         }
 
-        ColorNumber.ChooseNumber ChooseNumber;
+        ColorNumber.ChooseNumber chooseNumber;
 
         List<NumberData> allNumbers = new List<NumberData>();
         /// <summary>
@@ -87,9 +87,9 @@ namespace UI
         /// Colours must be added with AddNumber before Init, because the first page shown depends
         /// on them.
         /// </summary>
-        public void Init(ColorNumber.ChooseNumber ChooseNumber)
+        public void Init(ColorNumber.ChooseNumber chooseNumber)
         {
-            this.ChooseNumber = ChooseNumber;
+            this.chooseNumber = chooseNumber;
             // Lookup includes inactive children so that hidden slots are found.
             currentNumbers = GetComponentsInChildren<ColorNumber>(true);
             ShowNumbers(GetFirstPage());
@@ -225,7 +225,7 @@ namespace UI
 
                 // Shown first: Init looks up the number label among active children.
                 currentNumbers[activator].gameObject.SetActive(true);
-                currentNumbers[activator].Init(this.allNumbers[i].NumberID, this.allNumbers[i].Color, this.ChooseNumber);
+                currentNumbers[activator].Init(this.allNumbers[i].NumberID, this.allNumbers[i].Color, this.chooseNumber);
                 if (this.allNumbers[i].IsDone)
                 {
                     currentNumbers[activator].Done();

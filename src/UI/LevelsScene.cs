@@ -39,18 +39,18 @@ namespace UI
         }
         public void ShowLevels()
         {
-            List<string> levelsL = Loader.Parser.GetLevels("Art/" + Manager.instance.Category);
+            List<string> allLevels = Loader.Parser.GetLevels("Art/" + Manager.instance.Category);
             string[] levels = new string[12];
-            if (levelsL != null)
+            if (allLevels != null)
             {
                 // There are 12 levels per page. With 30 levels, page 2 copies from index 24 and
                 // copies 6 entries. A page starting past the list copies nothing, leaving all
                 // slots empty.
-                int firstElementPosition = levelsL.Count > (levelPage * 12) ? levelPage * 12 : 0;
-                int countElements = levelsL.Count > (levelPage * 12) + 12 ? 12 : levelsL.Count - (levelPage * 12);
+                int firstElementPosition = allLevels.Count > (levelPage * 12) ? levelPage * 12 : 0;
+                int countElements = allLevels.Count > (levelPage * 12) + 12 ? 12 : allLevels.Count - (levelPage * 12);
                 if ((levelPage * 12) == firstElementPosition)
                 {
-                    levelsL.CopyTo(firstElementPosition, levels, 0, countElements);
+                    allLevels.CopyTo(firstElementPosition, levels, 0, countElements);
                 }
                 this.levels.Show(levels, Manager.instance.Category);
             }

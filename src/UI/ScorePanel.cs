@@ -18,13 +18,13 @@ namespace UI
         /// </summary>
         private Vector2 textureSize;
 
-        public void Init(ScorePanelEvent ReplayEvent,ScorePanelEvent NextEvent, Vector2 textureSize)
+        public void Init(ScorePanelEvent replayEvent,ScorePanelEvent nextEvent, Vector2 textureSize)
         {
             // Listeners are cleared first so that repeated Init calls do not stack callbacks.
             replay.onClick.RemoveAllListeners();
             next.onClick.RemoveAllListeners();
-            replay.onClick.AddListener(() => ReplayEvent());
-            next.onClick.AddListener(() => NextEvent());
+            replay.onClick.AddListener(() => replayEvent());
+            next.onClick.AddListener(() => nextEvent());
             this.textureSize = textureSize;
         }
 
