@@ -192,12 +192,7 @@ namespace Game
         /// Takes name then category, the reverse of Contains. It returns null when nothing matches.
         /// </summary>
         public Art ReturnArt(string name, string category) {
-            Art art = this.arts.Find(item => item.Name.Equals(name)&& item.Category.Equals(category));
-            if(art!=null)
-            {
-                return art;
-            }
-            return null;
+            return this.arts.Find(item => item.Name.Equals(name)&& item.Category.Equals(category));
         }
         /// <summary>
         /// Searches from the end for the last other art in the same category and points it at the

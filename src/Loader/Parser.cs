@@ -53,10 +53,7 @@ namespace Loader
                     return null;
 
                 //Create sprite
-                Sprite sprite = Sprite.Create(level, new Rect(0, 0, level.width, level.height), new Vector2(0.5f, 0.5f), 1, 1, SpriteMeshType.FullRect);
-
-                if (sprite != null)
-                    return sprite;
+                return Sprite.Create(level, new Rect(0, 0, level.width, level.height), new Vector2(0.5f, 0.5f), 1, 1, SpriteMeshType.FullRect);
             }
 
             return null;

@@ -19,18 +19,13 @@ namespace UILoader
             if (!Directory.Exists(path))
                 return null;
 
-            Texture2D level = GetTexture(name);
+            Texture2D texture = GetTexture(name);
 
-            if (level == null)
+            if (texture == null)
                 return null;
 
             //Create sprite
-            Sprite sprite = Sprite.Create(level, new Rect(0, 0, level.width, level.height), new Vector2(0.5f, 0.5f), 100);
-
-            if (sprite != null)
-                return sprite;
-
-            return null;
+            return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100);
         }
 
         public static Texture2D GetTexture(string name)
